@@ -77,6 +77,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void free(void* p0);
 
+	[DllImport("api-ms-win-crt-heap-l1-1-0.dll", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl)]
 	[CLSCompliant(false)]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -97,6 +98,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void* @new(ulong p0, std.nothrow_t* p1);
 
+	[DllImport("api-ms-win-crt-heap-l1-1-0.dll", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void* @new(ulong p0);
