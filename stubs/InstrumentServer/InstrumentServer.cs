@@ -30,11 +30,6 @@ namespace InstrumentServer
             Thread.Sleep(Timeout.Infinite);
         }
 
-        public override object InitializeLifetimeService()
-        {
-            return null;
-        }
-
         public int RPCCmd(int clientID, int cmd)
         {
             lock (m_clients)
