@@ -6,6 +6,6 @@ namespace DPhyDecoderHSCtlRPC
         public const int NOT_LICENSED = -100001;   // Not licensed for RPC		
         public const int SERVER_BUSY = -100002;   // Server in a state -- not supporting the new client
         public const int NO_CALLBACK = -100003;   // Unrecognized callback during query
-        public const int NO_SERVER_CONNECTION = -10004; // Client did not connect to a server
+        public const int NO_SERVER_CONNECTION = -100004; // Client did not connect to a server
     }
 }

@@ -62,6 +62,7 @@ namespace DPhyDecoderHSCtlRPC
 
                 if (ret < 0)
                 {
+                    Disconnect(false);
                     return ret;
                 }
                 m_clientID = ret;
@@ -86,7 +87,14 @@ namespace DPhyDecoderHSCtlRPC
             {
                 if (detach)
                 {
-                    m_server.RPCCmd(m_clientID, RPCBaseCmds.DETACH);
+                    try
+                    {
+                        m_server.RPCCmd(m_clientID, RPCBaseCmds.DETACH);
+                    }
+                    catch
+                    {
+                        // The server is unreachable: still unregister the channel below.
+                    }
                 }
 
                 if (m_tcpChannel != null)
