@@ -7,7 +7,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using b;
+using CrtImplementationDetails;
 
 namespace System.Runtime.CompilerServices
 {
@@ -17,7 +17,7 @@ namespace System.Runtime.CompilerServices
 	}
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
 	internal enum Progress
 	{
@@ -87,32 +87,32 @@ namespace msclr
 {
 	/// <summary>auto_gcroot of a Msgs.</summary>
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct d
+	internal struct auto_gcroot_Msgs
 	{
 	}
 
 	/// <summary>auto_gcroot of a DPhyDecoderHSCtlRPCClient.</summary>
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct e
+	internal struct auto_gcroot_Client
 	{
 	}
 }
 
 /// <summary>gcroot of a Msgs.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct f
+internal struct gcroot_Msgs
 {
 }
 
 /// <summary>gcroot of a DPhyDecoderHSCtlRPCClient.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct g
+internal struct gcroot_Client
 {
 }
 
 /// <summary>gcroot of a string.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct o
+internal struct gcroot_String
 {
 }
 
@@ -138,22 +138,22 @@ internal partial class Module1
 
 	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 
-	internal static bool dg;
+	internal static bool perProcessInitialized;
 
-	internal static bool dm;
+	internal static bool nativeInitialized;
 
-	internal static bool de;
+	internal static bool initialized;
 
-	internal static bool dj;
+	internal static bool ownsNativeStartup;
 
 	/// <summary>Users of the module; the last one runs the process-wide clean-up.</summary>
-	internal static int dh;
+	internal static int userCount;
 
-	internal unsafe static delegate*<void>* dz;
+	internal unsafe static delegate*<void>* __onexitbegin_m;
 
-	internal unsafe static delegate*<void>* ed;
+	internal unsafe static delegate*<void>* __onexitend_m;
 
-	internal static ulong ea;
+	internal static ulong __exit_list_size_m;
 
 	/// <summary>
 	/// The module start the C++/CLI compiler emits: it runs InitializeLanguageSupport on load.
@@ -176,7 +176,7 @@ internal partial class Module1
 	/// <summary>
 	/// The start-up stages, each of which sets the message it fails with.
 	/// </summary>
-	internal unsafe static void hf(LanguageSupport* support)
+	internal unsafe static void RunStartupStages(LanguageSupport* support)
 	{
 		InitializeDefaultDomain(support);
 		RegisterUnloadEvents(support);
@@ -184,24 +184,24 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool gn()
+	internal static bool HasPerProcessInit()
 	{
 		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool go()
+	internal static bool HasNativeInit()
 	{
 		return false;
 	}
 
 	/// <summary>No native initialisers to run in the default domain.</summary>
-	internal static void gr()
+	internal static void RunDefaultDomainInitializers()
 	{
 	}
 
 	/// <summary>No process-wide native state to release.</summary>
-	internal static void hi()
+	internal static void CleanupProcess()
 	{
 	}
 
@@ -215,18 +215,18 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void hu(object value)
+	internal unsafe static void AllocLockHandle(object value)
 	{
 		lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
 
-	internal static object hv()
+	internal static object GetLockObject()
 	{
 		ValueType handle = GetLockHandle();
 		return handle == null ? null : ((GCHandle)handle).Target;
 	}
 
-	internal unsafe static void hw()
+	internal unsafe static void FreeLockHandle()
 	{
 		((GCHandle)GetLockHandle()).Free();
 		lockHandle = null;

@@ -95,10 +95,10 @@ namespace DPhyDecoderHSCtl.Tests
         public void ModuleStartedOnLoadAndUnloadCleansUpOnce()
         {
             Assert.Equal(1, Module1.moduleInitialized);
-            Assert.Equal(1, Module1.dh);
+            Assert.Equal(1, Module1.userCount);
             Module1.OnDomainUnload(null, EventArgs.Empty);
             Module1.OnDomainUnload(null, EventArgs.Empty);
-            Assert.Equal(0, Module1.dh);
+            Assert.Equal(0, Module1.userCount);
             Assert.Equal(1, Module1.uninitializing);
         }
 

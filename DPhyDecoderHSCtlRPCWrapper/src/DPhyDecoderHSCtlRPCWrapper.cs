@@ -18,7 +18,7 @@ internal class Msgs
 /// <summary>
 /// The native object behind a void* client. Its first 8 bytes point to a block that holds the
 /// client handle at offset 0 and the Msgs handle at offset 8. errMsg and statusMsg are the texts
-/// that ew and ex keep for a caller that asks for no copy of its own.
+/// that DoGetLastErrMsg and DoGetLastStatusMsg keep for a caller that asks for no copy of its own.
 /// </summary>
 internal struct DPhyDecoderHSCtlRPCWrapper
 {
@@ -53,8 +53,8 @@ internal partial class Module1
 		wrapper->handles = handles;
 		wrapper->errMsg = null;
 		wrapper->statusMsg = null;
-		ResetClient((msclr.e*)handles, new DPhyDecoderHSCtlRPCClient());
-		ResetMsgs((msclr.d*)(handles + 1), new Msgs());
+		ResetClient((msclr.auto_gcroot_Client*)handles, new DPhyDecoderHSCtlRPCClient());
+		ResetMsgs((msclr.auto_gcroot_Msgs*)(handles + 1), new Msgs());
 		return wrapper;
 	}
 
@@ -62,7 +62,7 @@ internal partial class Module1
 	/// A malloc copy of the text as a zero-terminated ANSI string, released with Free. A null text
 	/// gives an empty string.
 	/// </summary>
-	internal unsafe static sbyte* eq(string text)
+	internal unsafe static sbyte* CopyToNativeString(string text)
 	{
 		return (sbyte*)CopyToNativeBuffer(Encoding.Default.GetBytes(text + "\0"));
 	}
@@ -71,7 +71,7 @@ internal partial class Module1
 	/// The texts kept for the previous call are stale once a call has run, so they are released
 	/// here; the client's result goes back to native code unchanged.
 	/// </summary>
-	internal unsafe static int ez(DPhyDecoderHSCtlRPCWrapper* wrapper, int result)
+	internal unsafe static int ReleaseKeptMessages(DPhyDecoderHSCtlRPCWrapper* wrapper, int result)
 	{
 		free(wrapper->errMsg);
 		free(wrapper->statusMsg);
@@ -80,14 +80,14 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static sbyte* ew(DPhyDecoderHSCtlRPCWrapper* wrapper, [MarshalAs(UnmanagedType.U1)] bool copy)
+	internal unsafe static sbyte* DoGetLastErrMsg(DPhyDecoderHSCtlRPCWrapper* wrapper, [MarshalAs(UnmanagedType.U1)] bool copy)
 	{
-		return GetText(GetMsgs((f*)(*(long*)wrapper + 8)).m_errMsg, &wrapper->errMsg, copy);
+		return GetText(GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8)).m_errMsg, &wrapper->errMsg, copy);
 	}
 
-	internal unsafe static sbyte* ex(DPhyDecoderHSCtlRPCWrapper* wrapper, [MarshalAs(UnmanagedType.U1)] bool copy)
+	internal unsafe static sbyte* DoGetLastStatusMsg(DPhyDecoderHSCtlRPCWrapper* wrapper, [MarshalAs(UnmanagedType.U1)] bool copy)
 	{
-		return GetText(GetMsgs((f*)(*(long*)wrapper + 8)).m_statusMsg, &wrapper->statusMsg, copy);
+		return GetText(GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8)).m_statusMsg, &wrapper->statusMsg, copy);
 	}
 
 	/// <summary>
@@ -98,28 +98,28 @@ internal partial class Module1
 	{
 		if (copy)
 		{
-			return eq(text);
+			return CopyToNativeString(text);
 		}
 		if (*kept == null)
 		{
-			*kept = eq(text);
+			*kept = CopyToNativeString(text);
 		}
 		return *kept;
 	}
 
-	internal unsafe static int fp(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, float* respVal)
+	internal unsafe static int DoRPCQueryRetF(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, float* respVal)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCQueryRetF(cmdCode, ref *respVal, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryRetF(cmdCode, ref *respVal, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
-	internal unsafe static int fr(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, long* respVal)
+	internal unsafe static int DoRPCQueryIRetL(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, long* respVal)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCQueryIRetL(cmdCode, arg1, ref *respVal, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetL(cmdCode, arg1, ref *respVal, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 }

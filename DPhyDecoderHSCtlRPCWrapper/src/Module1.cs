@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Permissions;
 using System.Threading;
-using b;
+using CrtImplementationDetails;
 using DPhyDecoderHSCtlRPC;
 internal partial class Module1
 {
@@ -201,12 +201,12 @@ internal partial class Module1
 	{
 		// new string(sbyte*) reads up to the terminating zero and decodes with the system ANSI
 		// code page. A null hostName becomes an empty string.
-		return ((RPCClient)GetClient((g*)(*(long*)wrapper))).Connect(new string(hostName), port);
+		return ((RPCClient)GetClient((gcroot_Client*)(*(long*)wrapper))).Connect(new string(hostName), port);
 	}
 
 	internal unsafe static void DisconnectClient(DPhyDecoderHSCtlRPCWrapper* wrapper)
 	{
-		((RPCClient)GetClient((g*)(*(long*)wrapper))).Disconnect();
+		((RPCClient)GetClient((gcroot_Client*)(*(long*)wrapper))).Disconnect();
 	}
 
 	/// <summary>
@@ -228,94 +228,94 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int DoRPCCmd(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
 		// The client writes the latest error and status text through the refs straight into the
 		// Msgs fields. Native code reads them later through GetLastErrMsg and GetLastStatusMsg.
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmd(cmdCode, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		// ez post-processes the raw result together with the wrapper. Its return value, not the
-		// client's, goes back to native code.
-		return ez(wrapper, result);
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmd(cmdCode, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		// ReleaseKeptMessages drops the texts kept for the previous call and hands the client's
+		// result back to native code.
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdI(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdI(cmdCode, arg1, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdI(cmdCode, arg1, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdF(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, float arg1)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdF(cmdCode, arg1, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdF(cmdCode, arg1, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdS(cmdCode, new string(arg1), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdS(cmdCode, new string(arg1), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdII(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdII(cmdCode, arg1, arg2, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdII(cmdCode, arg1, arg2, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIF(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, float arg2)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdIF(cmdCode, arg1, arg2, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIF(cmdCode, arg1, arg2, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, sbyte* arg2)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdIS(cmdCode, arg1, new string(arg2), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIS(cmdCode, arg1, new string(arg2), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIII(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, int arg3)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdIII(cmdCode, arg1, arg2, arg3, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIII(cmdCode, arg1, arg2, arg3, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIIS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte* arg3)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdIIS(cmdCode, arg1, arg2, new string(arg3), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIIS(cmdCode, arg1, arg2, new string(arg3), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIISI(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte* arg3, int arg4)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdIISI(cmdCode, arg1, arg2, new string(arg3), arg4, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIISI(cmdCode, arg1, arg2, new string(arg3), arg4, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdSIS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1, int arg2, sbyte* arg3)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdSIS(cmdCode, new string(arg1), arg2, new string(arg3), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdSIS(cmdCode, new string(arg1), arg2, new string(arg3), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	/// <summary>
@@ -338,38 +338,38 @@ internal partial class Module1
 			Marshal.Copy(intPtr, array, 0, arg3Len);
 			ba = array;
 		}
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdIIBA(cmdCode, arg1, arg2, ba, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIIBA(cmdCode, arg1, arg2, ba, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIISS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte* arg3, sbyte* arg4)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdIISS(cmdCode, arg1, arg2, new string(arg3), new string(arg4), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIISS(cmdCode, arg1, arg2, new string(arg3), new string(arg4), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdSISI(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1, int arg2, sbyte* arg3, int arg4)
 	{
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCCmdSISI(cmdCode, new string(arg1), arg2, new string(arg3), arg4, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdSISI(cmdCode, new string(arg1), arg2, new string(arg3), arg4, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCQueryIRetS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, sbyte** respVal)
 	{
 		// Starts as empty so that a client that never assigns the response still yields a valid
-		// string for eq to convert.
+		// string for CopyToNativeString to convert.
 		string response = "";
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCQueryIRetS(cmdCode, arg1, ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		*respVal = eq(response);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetS(cmdCode, arg1, ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		*respVal = CopyToNativeString(response);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCQueryIRetBA(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, byte** respVal, int* respValLen)
@@ -377,48 +377,48 @@ internal partial class Module1
 		// A non-null empty default means a client that leaves the ref untouched still produces a
 		// malloc(0) block rather than null.
 		byte[] array = new byte[0];
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
 		// The client may replace the array with null. CopyToNativeBuffer then returns null and the
 		// length stays 0.
-		int result = GetClient((g*)(*(long*)wrapper)).RPCQueryIRetBA(cmdCode, arg1, ref array, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetBA(cmdCode, arg1, ref array, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
 		*respVal = CopyToNativeBuffer(array);
 		*respValLen = 0;
 		if (array != null)
 		{
 			*respValLen = array.Length;
 		}
-		return ez(wrapper, result);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCQuerySRetS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1, sbyte** respVal)
 	{
 		string response = "";
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCQuerySRetS(cmdCode, new string(arg1), ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		*respVal = eq(response);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQuerySRetS(cmdCode, new string(arg1), ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		*respVal = CopyToNativeString(response);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCQueryIIRetS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte** respVal)
 	{
 		string response = "";
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCQueryIIRetS(cmdCode, arg1, arg2, ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		*respVal = eq(response);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIIRetS(cmdCode, arg1, arg2, ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		*respVal = CopyToNativeString(response);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCQueryISRetS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, sbyte* arg2, sbyte** respVal)
 	{
 		string response = "";
-		Msgs statusMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((f*)(*(long*)wrapper + 8));
-		int result = GetClient((g*)(*(long*)wrapper)).RPCQueryISRetS(cmdCode, arg1, new string(arg2), ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
-		*respVal = eq(response);
-		return ez(wrapper, result);
+		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryISRetS(cmdCode, arg1, new string(arg2), ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		*respVal = CopyToNativeString(response);
+		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal static void Initialize()
@@ -442,17 +442,17 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The copy flag is handed to ew, which decides whether the caller gets a separate native copy
-	/// of the text. Any copy must be released with Free.
+	/// The copy flag is handed to DoGetLastErrMsg, which decides whether the caller gets a separate
+	/// native copy of the text. Any copy must be released with Free.
 	/// </summary>
 	internal unsafe static sbyte* GetLastErrMsg(void* client, [MarshalAs(UnmanagedType.U1)] bool copy)
 	{
-		return ew((DPhyDecoderHSCtlRPCWrapper*)client, copy);
+		return DoGetLastErrMsg((DPhyDecoderHSCtlRPCWrapper*)client, copy);
 	}
 
 	internal unsafe static sbyte* GetLastStatusMsg(void* client, [MarshalAs(UnmanagedType.U1)] bool copy)
 	{
-		return ex((DPhyDecoderHSCtlRPCWrapper*)client, copy);
+		return DoGetLastStatusMsg((DPhyDecoderHSCtlRPCWrapper*)client, copy);
 	}
 
 	internal unsafe static void Free(void* client, void* ptr)
@@ -465,12 +465,12 @@ internal partial class Module1
 
 	internal unsafe static int Connect(void* client, sbyte* hostname, int port)
 	{
-		return ((RPCClient)GetClient((g*)(*(long*)client))).Connect(new string(hostname), port);
+		return ((RPCClient)GetClient((gcroot_Client*)(*(long*)client))).Connect(new string(hostname), port);
 	}
 
 	internal unsafe static void Disconnect(void* client)
 	{
-		((RPCClient)GetClient((g*)(*(long*)client))).Disconnect();
+		((RPCClient)GetClient((gcroot_Client*)(*(long*)client))).Disconnect();
 	}
 
 	internal unsafe static int RPCCmd(void* client, int cmdCode)
@@ -549,12 +549,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Float and long queries go through fp and fr, which read the result straight into the
-	/// caller's pointer.
+	/// Float and long queries go through DoRPCQueryRetF and DoRPCQueryIRetL, which read the result
+	/// straight into the caller's pointer.
 	/// </summary>
 	internal unsafe static int RPCQueryRetF(void* client, int cmdCode, float* respVal)
 	{
-		return fp((DPhyDecoderHSCtlRPCWrapper*)client, cmdCode, respVal);
+		return DoRPCQueryRetF((DPhyDecoderHSCtlRPCWrapper*)client, cmdCode, respVal);
 	}
 
 	internal unsafe static int RPCQueryIRetBA(void* client, int cmdCode, int arg1, byte** respVal, int* respValLen)
@@ -564,7 +564,7 @@ internal partial class Module1
 
 	internal unsafe static int RPCQueryIRetL(void* client, int cmdCode, int arg1, long* respVal)
 	{
-		return fr((DPhyDecoderHSCtlRPCWrapper*)client, cmdCode, arg1, respVal);
+		return DoRPCQueryIRetL((DPhyDecoderHSCtlRPCWrapper*)client, cmdCode, arg1, respVal);
 	}
 
 	internal unsafe static int RPCQuerySRetS(void* client, int cmdCode, sbyte* arg1, sbyte** respVal)
@@ -587,7 +587,7 @@ internal partial class Module1
 	/// allocating a new one, and the target may be null.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal unsafe static Msgs GetMsgs(f* holder)
+	internal unsafe static Msgs GetMsgs(gcroot_Msgs* holder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -596,7 +596,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeMsgsHandle(f* holder)
+	internal unsafe static void FreeMsgsHandle(gcroot_Msgs* holder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -605,7 +605,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static DPhyDecoderHSCtlRPCClient GetClient(g* holder)
+	internal unsafe static DPhyDecoderHSCtlRPCClient GetClient(gcroot_Client* holder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -614,7 +614,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeClientHandle(g* holder)
+	internal unsafe static void FreeClientHandle(gcroot_Client* holder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -626,13 +626,13 @@ internal partial class Module1
 	/// Disposes the old Msgs only when it differs from the new one. Replacing an object with itself
 	/// must not dispose the instance that stays in use.
 	/// </summary>
-	internal unsafe static void ResetMsgs(msclr.d* holder, Msgs newValue)
+	internal unsafe static void ResetMsgs(msclr.auto_gcroot_Msgs* holder, Msgs newValue)
 	{
-		if ((object)GetMsgs((f*)holder) != (object)newValue)
+		if ((object)GetMsgs((gcroot_Msgs*)holder) != (object)newValue)
 		{
-			if (GetMsgs((f*)holder) != null)
+			if (GetMsgs((gcroot_Msgs*)holder) != null)
 			{
-				IDisposable disposable = (object)GetMsgs((f*)holder) as IDisposable;
+				IDisposable disposable = (object)GetMsgs((gcroot_Msgs*)holder) as IDisposable;
 				if (disposable != null)
 				{
 					disposable.Dispose();
@@ -640,7 +640,7 @@ internal partial class Module1
 			}
 			// The handle itself is kept; only its target is swapped, so the stored IntPtr in the
 			// wrapper stays valid.
-			SetMsgs((f*)holder, newValue);
+			SetMsgs((gcroot_Msgs*)holder, newValue);
 		}
 	}
 
@@ -648,25 +648,25 @@ internal partial class Module1
 	/// Same rule as ResetMsgs: the current client is disposed before the new one is stored, and
 	/// only if it is a different object.
 	/// </summary>
-	internal unsafe static void ResetClient(msclr.e* holder, DPhyDecoderHSCtlRPCClient newValue)
+	internal unsafe static void ResetClient(msclr.auto_gcroot_Client* holder, DPhyDecoderHSCtlRPCClient newValue)
 	{
-		if ((object)GetClient((g*)holder) != (object)newValue)
+		if ((object)GetClient((gcroot_Client*)holder) != (object)newValue)
 		{
-			if ((object)GetClient((g*)holder) != null)
+			if ((object)GetClient((gcroot_Client*)holder) != null)
 			{
-				IDisposable disposable = (object)GetClient((g*)holder) as IDisposable;
+				IDisposable disposable = (object)GetClient((gcroot_Client*)holder) as IDisposable;
 				if (disposable != null)
 				{
 					disposable.Dispose();
 				}
 			}
-			SetClient((g*)holder, newValue);
+			SetClient((gcroot_Client*)holder, newValue);
 		}
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static f* SetMsgs(f* holder, Msgs t)
+	internal unsafe static gcroot_Msgs* SetMsgs(gcroot_Msgs* holder, Msgs t)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -676,7 +676,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static g* SetClient(g* holder, DPhyDecoderHSCtlRPCClient t)
+	internal unsafe static gcroot_Client* SetClient(gcroot_Client* holder, DPhyDecoderHSCtlRPCClient t)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -731,15 +731,15 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool NeedsNativeInit()
 	{
-		// Native init is needed either when gn reports it and it has not started yet, or when go
-		// reports it and no native startup has happened.
-		return (gn() && !dg) || (go() && !dm && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
+		// Native init is needed either when HasPerProcessInit reports it and it has not started yet,
+		// or when HasNativeInit reports it and no native startup has happened.
+		return (HasPerProcessInit() && !perProcessInitialized) || (HasNativeInit() && !nativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitializedFlagSet()
 	{
-		return de;
+		return initialized;
 	}
 
 	internal static void ResetModuleInitialized()
@@ -780,15 +780,15 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal unsafe static void InitializeDefaultDomain(LanguageSupport* support)
 	{
-		SetMessage((o*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		gr();
+		SetMessage((gcroot_String*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		RunDefaultDomainInitializers();
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal unsafe static void RegisterUnloadEvents(LanguageSupport* support)
 	{
-		SetMessage((o*)support, "The C++ module failed to load during registration for the unload events.\n");
+		SetMessage((gcroot_String*)support, "The C++ module failed to load during registration for the unload events.\n");
 		AddUnloadHandler(new EventHandler(OnDomainUnload));
 	}
 
@@ -805,35 +805,35 @@ internal partial class Module1
 		// Exit callbacks are registered before the flags are cleared, so teardown can find them
 		// even if the rest of init fails.
 		_exit_callback();
-		dg = false;
-		// When dj is set, the CRT is shut down here and the startup state is reset, so a later
-		// load starts native init from scratch.
-		if (dj)
+		perProcessInitialized = false;
+		// When ownsNativeStartup is set, the CRT is shut down here and the startup state is reset,
+		// so a later load starts native init from scratch.
+		if (ownsNativeStartup)
 		{
 			_cexit();
 			__scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-			dj = false;
+			ownsNativeStartup = false;
 		}
-		dm = false;
+		nativeInitialized = false;
 		return 0;
 	}
 
 	[SecurityCritical]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[PrePrepareMethod]
-	internal static void OnDomainUnload(object A_0, EventArgs A_1)
+	internal static void OnDomainUnload(object source, EventArgs arguments)
 	{
 		// The Exchange lets only the first unload notification proceed. moduleInitialized stops
 		// teardown for a module that never finished loading.
 		if (moduleInitialized != 0 && Interlocked.Exchange(ref uninitializing, 1) == 0)
 		{
-			// dh counts live users of the module. Only the one that brings it to 0 runs the
-			// process-wide cleanup hi, after this domain's exit callbacks.
-			bool last = Interlocked.Decrement(ref dh) == 0;
+			// userCount counts live users of the module. Only the one that brings it to 0 runs the
+			// process-wide CleanupProcess, after this domain's exit callbacks.
+			bool last = Interlocked.Decrement(ref userCount) == 0;
 			RunAppExitCallbacks();
 			if (last)
 			{
-				hi();
+				CleanupProcess();
 			}
 		}
 	}
@@ -847,11 +847,11 @@ internal partial class Module1
 		// original load failure so neither is lost.
 		try
 		{
-			bool last = Interlocked.Decrement(ref dh) == 0;
+			bool last = Interlocked.Decrement(ref userCount) == 0;
 			RunAppExitCallbacks();
 			if (last)
 			{
-				hi();
+				CleanupProcess();
 			}
 		}
 		catch (Exception nestedException)
@@ -867,14 +867,14 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static LanguageSupport* ConstructLanguageSupport(LanguageSupport* support)
 	{
-		AllocMessageHandle((o*)support);
+		AllocMessageHandle((gcroot_String*)support);
 		return support;
 	}
 
 	[SecurityCritical]
 	internal unsafe static void DestroyLanguageSupport(LanguageSupport* support)
 	{
-		FreeMessageHandle((o*)support);
+		FreeMessageHandle((gcroot_String*)support);
 	}
 
 	[SecurityCritical]
@@ -890,31 +890,31 @@ internal partial class Module1
 		{
 			// The message is set before each stage so that a failure reports the stage that was
 			// running when it happened.
-			SetMessage((o*)support, "The C++ module failed to load.\n");
+			SetMessage((gcroot_String*)support, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				// Done inside finally, where thread aborts are deferred, so dh and incremented
-				// always change together.
-				Interlocked.Increment(ref dh);
+				// Done inside finally, where thread aborts are deferred, so userCount and
+				// incremented always change together.
+				Interlocked.Increment(ref userCount);
 				incremented = true;
 			}
-			hf(support);
+			RunStartupStages(support);
 		}
 		catch (Exception ex)
 		{
-			// Cleanup runs only when dh was raised. Decrementing a count that was never
-			// incremented would end too early and run hi while other users remain.
+			// Cleanup runs only when userCount was raised. Decrementing a count that was never
+			// incremented would end too early and run CleanupProcess while other users remain.
 			if (incremented)
 			{
 				CleanupOnFailure(support, ex);
 			}
 			// The message read here is the one set by the last stage that started, with the caught
 			// exception as the inner cause.
-			ThrowModuleLoadException(GetMessage((o*)support), ex);
+			ThrowModuleLoadException(GetMessage((gcroot_String*)support), ex);
 		}
 		catch
 		{
@@ -922,12 +922,12 @@ internal partial class Module1
 			{
 				CleanupOnFailure(support, null);
 			}
-			ThrowModuleLoadException(GetMessage((o*)support), null);
+			ThrowModuleLoadException(GetMessage((gcroot_String*)support), null);
 		}
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string GetMessage(o* holder)
+	internal unsafe static string GetMessage(gcroot_String* holder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -936,7 +936,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static o* SetMessage(o* holder, string t)
+	internal unsafe static gcroot_String* SetMessage(gcroot_String* holder, string t)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -946,7 +946,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeMessageHandle(o* holder)
+	internal unsafe static void FreeMessageHandle(gcroot_String* holder)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)holder);
 		GCHandle handle = (GCHandle)intPtr;
@@ -956,7 +956,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static o* AllocMessageHandle(o* holder)
+	internal unsafe static gcroot_String* AllocMessageHandle(gcroot_String* holder)
 	{
 		// The handle starts with a null target, and SetMessage fills it later. It must be released
 		// with FreeMessageHandle or it stays allocated.
@@ -982,7 +982,7 @@ internal partial class Module1
 	internal unsafe static void SetLockObject(object value)
 	{
 		lockHandle = null;
-		hu(value);
+		AllocLockHandle(value);
 	}
 
 	[SecurityCritical]
@@ -990,12 +990,12 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsLockCreated()
 	{
-		return hv() != null;
+		return GetLockObject() != null;
 	}
 
 	/// <summary>
 	/// The lock object is created on first use, and the count then tracks nested acquisitions. Each
-	/// call must be paired with ReleaseLock, and hw runs when the count returns to 0.
+	/// call must be paired with ReleaseLock, and FreeLockHandle runs when the count returns to 0.
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThrough]
@@ -1014,11 +1014,11 @@ internal partial class Module1
 	internal static void ReleaseLock()
 	{
 		// The count is not checked for going below 0, so an extra release drives it negative and
-		// hw is not called again.
+		// FreeLockHandle is not called again.
 		lockCount = lockCount + -1;
 		if (lockCount == 0)
 		{
-			hw();
+			FreeLockHandle();
 		}
 	}
 
@@ -1049,10 +1049,10 @@ internal partial class Module1
 			// 256 bytes holds 32 function pointers of 8 bytes each, which matches the size set
 			// below. The begin pointer is stored encoded and must be decoded before use.
 			var intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-			dz = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
 			// Begin and end start equal, meaning the list is empty.
-			ed = dz;
-			ea = 32UL;
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size_m = 32UL;
 			result = 1;
 		}
 
