@@ -800,10 +800,9 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[CLSCompliant(false)]
-	internal unsafe static int AfterNativeInit(void* cookie)
+	internal unsafe static int UninitializeNative(void* cookie)
 	{
-		// Exit callbacks are registered before the flags are cleared, so teardown can find them
-		// even if the rest of init fails.
+		// The native exit callbacks run first, then the flags that record native init are cleared.
 		_exit_callback();
 		perProcessInitialized = false;
 		// When ownsNativeStartup is set, the CRT is shut down here and the startup state is reset,
