@@ -109,17 +109,15 @@ internal partial class Module1
 
 	internal unsafe static int DoRPCQueryRetF(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, float* respVal)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryRetF(cmdCode, ref *respVal, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryRetF(cmdCode, ref *respVal, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCQueryIRetL(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, long* respVal)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetL(cmdCode, arg1, ref *respVal, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetL(cmdCode, arg1, ref *respVal, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 }

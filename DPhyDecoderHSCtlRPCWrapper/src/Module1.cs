@@ -185,10 +185,8 @@ internal partial class Module1
 		{
 			// The CRT malloc result is not checked, so Marshal.Copy runs against whatever pointer
 			// comes back.
-			byte* ptr = (byte*)malloc((ulong)ba.Length);
-			IntPtr intPtr = new IntPtr(ptr);
-			Marshal.Copy(ba, 0, intPtr, ba.Length);
-			result = ptr;
+			result = (byte*)malloc((ulong)ba.Length);
+			Marshal.Copy(ba, 0, new IntPtr(result), ba.Length);
 		}
 		return result;
 	}
@@ -201,12 +199,12 @@ internal partial class Module1
 	{
 		// new string(sbyte*) reads up to the terminating zero and decodes with the system ANSI
 		// code page. A null hostName becomes an empty string.
-		return ((RPCClient)GetClient((gcroot_Client*)(*(long*)wrapper))).Connect(new string(hostName), port);
+		return GetClient((gcroot_Client*)(*(long*)wrapper)).Connect(new string(hostName), port);
 	}
 
 	internal unsafe static void DisconnectClient(DPhyDecoderHSCtlRPCWrapper* wrapper)
 	{
-		((RPCClient)GetClient((gcroot_Client*)(*(long*)wrapper))).Disconnect();
+		GetClient((gcroot_Client*)(*(long*)wrapper)).Disconnect();
 	}
 
 	/// <summary>
@@ -223,16 +221,13 @@ internal partial class Module1
 
 	/// <summary>
 	/// Wrapper layout: offset 0 holds the client GCHandle and offset 8 holds the Msgs GCHandle.
-	/// Both message locals read the same Msgs object, so the error and status fields belong to one
-	/// instance.
 	/// </summary>
 	internal unsafe static int DoRPCCmd(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
 		// The client writes the latest error and status text through the refs straight into the
 		// Msgs fields. Native code reads them later through GetLastErrMsg and GetLastStatusMsg.
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmd(cmdCode, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmd(cmdCode, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		// ReleaseKeptMessages drops the texts kept for the previous call and hands the client's
 		// result back to native code.
 		return ReleaseKeptMessages(wrapper, result);
@@ -240,81 +235,71 @@ internal partial class Module1
 
 	internal unsafe static int DoRPCCmdI(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdI(cmdCode, arg1, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdI(cmdCode, arg1, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdF(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, float arg1)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdF(cmdCode, arg1, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdF(cmdCode, arg1, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdS(cmdCode, new string(arg1), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdS(cmdCode, new string(arg1), ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdII(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdII(cmdCode, arg1, arg2, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdII(cmdCode, arg1, arg2, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIF(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, float arg2)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIF(cmdCode, arg1, arg2, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIF(cmdCode, arg1, arg2, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, sbyte* arg2)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIS(cmdCode, arg1, new string(arg2), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIS(cmdCode, arg1, new string(arg2), ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIII(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, int arg3)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIII(cmdCode, arg1, arg2, arg3, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIII(cmdCode, arg1, arg2, arg3, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIIS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte* arg3)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIIS(cmdCode, arg1, arg2, new string(arg3), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIIS(cmdCode, arg1, arg2, new string(arg3), ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIISI(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte* arg3, int arg4)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIISI(cmdCode, arg1, arg2, new string(arg3), arg4, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIISI(cmdCode, arg1, arg2, new string(arg3), arg4, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdSIS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1, int arg2, sbyte* arg3)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdSIS(cmdCode, new string(arg1), arg2, new string(arg3), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdSIS(cmdCode, new string(arg1), arg2, new string(arg3), ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
@@ -333,30 +318,25 @@ internal partial class Module1
 		}
 		else
 		{
-			byte[] array = new byte[arg3Len];
-			IntPtr intPtr = new IntPtr(arg3);
-			Marshal.Copy(intPtr, array, 0, arg3Len);
-			ba = array;
+			ba = new byte[arg3Len];
+			Marshal.Copy(new IntPtr(arg3), ba, 0, arg3Len);
 		}
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIIBA(cmdCode, arg1, arg2, ba, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIIBA(cmdCode, arg1, arg2, ba, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdIISS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte* arg3, sbyte* arg4)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIISS(cmdCode, arg1, arg2, new string(arg3), new string(arg4), ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdIISS(cmdCode, arg1, arg2, new string(arg3), new string(arg4), ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
 	internal unsafe static int DoRPCCmdSISI(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1, int arg2, sbyte* arg3, int arg4)
 	{
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdSISI(cmdCode, new string(arg1), arg2, new string(arg3), arg4, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCCmdSISI(cmdCode, new string(arg1), arg2, new string(arg3), arg4, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		return ReleaseKeptMessages(wrapper, result);
 	}
 
@@ -365,9 +345,8 @@ internal partial class Module1
 		// Starts as empty so that a client that never assigns the response still yields a valid
 		// string for CopyToNativeString to convert.
 		string response = "";
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetS(cmdCode, arg1, ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetS(cmdCode, arg1, ref response, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		*respVal = CopyToNativeString(response);
 		return ReleaseKeptMessages(wrapper, result);
 	}
@@ -377,11 +356,10 @@ internal partial class Module1
 		// A non-null empty default means a client that leaves the ref untouched still produces a
 		// malloc(0) block rather than null.
 		byte[] array = new byte[0];
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
 		// The client may replace the array with null. CopyToNativeBuffer then returns null and the
 		// length stays 0.
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetBA(cmdCode, arg1, ref array, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIRetBA(cmdCode, arg1, ref array, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		*respVal = CopyToNativeBuffer(array);
 		*respValLen = 0;
 		if (array != null)
@@ -394,9 +372,8 @@ internal partial class Module1
 	internal unsafe static int DoRPCQuerySRetS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, sbyte* arg1, sbyte** respVal)
 	{
 		string response = "";
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQuerySRetS(cmdCode, new string(arg1), ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQuerySRetS(cmdCode, new string(arg1), ref response, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		*respVal = CopyToNativeString(response);
 		return ReleaseKeptMessages(wrapper, result);
 	}
@@ -404,9 +381,8 @@ internal partial class Module1
 	internal unsafe static int DoRPCQueryIIRetS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, int arg2, sbyte** respVal)
 	{
 		string response = "";
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIIRetS(cmdCode, arg1, arg2, ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryIIRetS(cmdCode, arg1, arg2, ref response, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		*respVal = CopyToNativeString(response);
 		return ReleaseKeptMessages(wrapper, result);
 	}
@@ -414,9 +390,8 @@ internal partial class Module1
 	internal unsafe static int DoRPCQueryISRetS(DPhyDecoderHSCtlRPCWrapper* wrapper, int cmdCode, int arg1, sbyte* arg2, sbyte** respVal)
 	{
 		string response = "";
-		Msgs statusMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		Msgs errMsgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
-		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryISRetS(cmdCode, arg1, new string(arg2), ref response, ref errMsgs.m_errMsg, ref statusMsgs.m_statusMsg);
+		Msgs msgs = GetMsgs((gcroot_Msgs*)(*(long*)wrapper + 8));
+		int result = GetClient((gcroot_Client*)(*(long*)wrapper)).RPCQueryISRetS(cmdCode, arg1, new string(arg2), ref response, ref msgs.m_errMsg, ref msgs.m_statusMsg);
 		*respVal = CopyToNativeString(response);
 		return ReleaseKeptMessages(wrapper, result);
 	}
@@ -465,12 +440,12 @@ internal partial class Module1
 
 	internal unsafe static int Connect(void* client, sbyte* hostname, int port)
 	{
-		return ((RPCClient)GetClient((gcroot_Client*)(*(long*)client))).Connect(new string(hostname), port);
+		return GetClient((gcroot_Client*)(*(long*)client)).Connect(new string(hostname), port);
 	}
 
 	internal unsafe static void Disconnect(void* client)
 	{
-		((RPCClient)GetClient((gcroot_Client*)(*(long*)client))).Disconnect();
+		GetClient((gcroot_Client*)(*(long*)client)).Disconnect();
 	}
 
 	internal unsafe static int RPCCmd(void* client, int cmdCode)
@@ -589,8 +564,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal unsafe static Msgs GetMsgs(gcroot_Msgs* holder)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		return (Msgs)handle.Target;
 	}
 
@@ -598,8 +572,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void FreeMsgsHandle(gcroot_Msgs* holder)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		handle.Free();
 		*(long*)holder = 0L;
 	}
@@ -607,8 +580,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal unsafe static DPhyDecoderHSCtlRPCClient GetClient(gcroot_Client* holder)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		return (DPhyDecoderHSCtlRPCClient)handle.Target;
 	}
 
@@ -616,8 +588,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void FreeClientHandle(gcroot_Client* holder)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		handle.Free();
 		*(long*)holder = 0L;
 	}
@@ -628,11 +599,11 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void ResetMsgs(msclr.auto_gcroot_Msgs* holder, Msgs newValue)
 	{
-		if ((object)GetMsgs((gcroot_Msgs*)holder) != (object)newValue)
+		if (GetMsgs((gcroot_Msgs*)holder) != newValue)
 		{
 			if (GetMsgs((gcroot_Msgs*)holder) != null)
 			{
-				IDisposable disposable = (object)GetMsgs((gcroot_Msgs*)holder) as IDisposable;
+				IDisposable disposable = GetMsgs((gcroot_Msgs*)holder) as IDisposable;
 				if (disposable != null)
 				{
 					disposable.Dispose();
@@ -650,11 +621,11 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void ResetClient(msclr.auto_gcroot_Client* holder, DPhyDecoderHSCtlRPCClient newValue)
 	{
-		if ((object)GetClient((gcroot_Client*)holder) != (object)newValue)
+		if (GetClient((gcroot_Client*)holder) != newValue)
 		{
-			if ((object)GetClient((gcroot_Client*)holder) != null)
+			if (GetClient((gcroot_Client*)holder) != null)
 			{
-				IDisposable disposable = (object)GetClient((gcroot_Client*)holder) as IDisposable;
+				IDisposable disposable = GetClient((gcroot_Client*)holder) as IDisposable;
 				if (disposable != null)
 				{
 					disposable.Dispose();
@@ -668,8 +639,7 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static gcroot_Msgs* SetMsgs(gcroot_Msgs* holder, Msgs t)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		handle.Target = t;
 		return holder;
 	}
@@ -678,8 +648,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static gcroot_Client* SetClient(gcroot_Client* holder, DPhyDecoderHSCtlRPCClient t)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		handle.Target = t;
 		return holder;
 	}
@@ -928,8 +897,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal unsafe static string GetMessage(gcroot_String* holder)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		return (string)handle.Target;
 	}
 
@@ -937,8 +905,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static gcroot_String* SetMessage(gcroot_String* holder, string t)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		handle.Target = t;
 		return holder;
 	}
@@ -947,8 +914,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void FreeMessageHandle(gcroot_String* holder)
 	{
-		IntPtr intPtr = new IntPtr(*(long*)holder);
-		GCHandle handle = (GCHandle)intPtr;
+		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)holder));
 		handle.Free();
 		*(long*)holder = 0L;
 	}
@@ -959,8 +925,7 @@ internal partial class Module1
 	{
 		// The handle starts with a null target, and SetMessage fills it later. It must be released
 		// with FreeMessageHandle or it stays allocated.
-		IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-		*(void**)holder = intPtr.ToPointer();
+		*(void**)holder = ((IntPtr)GCHandle.Alloc(null)).ToPointer();
 		return holder;
 	}
 
@@ -970,8 +935,7 @@ internal partial class Module1
 	{
 		if (lockHandle != null)
 		{
-			IntPtr intPtr = new IntPtr(lockHandle);
-			return (ValueType)GCHandle.FromIntPtr(intPtr);
+			return GCHandle.FromIntPtr(new IntPtr(lockHandle));
 		}
 		return null;
 	}
@@ -1014,7 +978,7 @@ internal partial class Module1
 	{
 		// The count is not checked for going below 0, so an extra release drives it negative and
 		// FreeLockHandle is not called again.
-		lockCount = lockCount + -1;
+		lockCount--;
 		if (lockCount == 0)
 		{
 			FreeLockHandle();
@@ -1041,14 +1005,12 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		var expected = true;
-		var result = 0;
-		if (AcquireLockAndCheck() == expected)
+		int result = 0;
+		if (AcquireLockAndCheck())
 		{
 			// 256 bytes holds 32 function pointers of 8 bytes each, which matches the size set
 			// below. The begin pointer is stored encoded and must be decoded before use.
-			var intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-			__onexitbegin_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
 			// Begin and end start equal, meaning the list is empty.
 			__onexitend_m = __onexitbegin_m;
 			__exit_list_size_m = 32UL;
@@ -1064,12 +1026,9 @@ internal partial class Module1
 	{
 		// Same layout as _initatexit_m: 256 bytes hold 32 pointers of 8 bytes each. Unlike that
 		// method, this one returns 1 even when the lock check fails.
-		var expected = true;
-		if (AcquireLockAndCheck() == expected)
+		if (AcquireLockAndCheck())
 		{
-			var intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-			__onexitbegin_app_domain =
-				(delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
 
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32UL;
@@ -1090,8 +1049,6 @@ internal partial class Module1
 	{
 		// The function pointer argument carries a metadata token, not an address. It is narrowed
 		// to int and resolved against this module to get the real entry point.
-		var intPtr = GetThisModuleHandle().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer();
-
-		return (delegate*<void*>)intPtr.ToPointer();
+		return (delegate*<void*>)GetThisModuleHandle().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer().ToPointer();
 	}
 }
